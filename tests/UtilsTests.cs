@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
 using Microsoft.MetadirectoryServices;
 using Xunit;
 
@@ -50,6 +51,34 @@ namespace Security.Tests
             Assert.Equal("Binary", Utils.GetAttributeTypeName(AttributeType.Binary));
             Assert.Equal("Boolean", Utils.GetAttributeTypeName(AttributeType.Boolean));
             Assert.Null(Utils.GetAttributeTypeName(AttributeType.Undefined));
+        }
+
+        [Fact]
+        public void SidConvertsToBinaryAndBack()
+        {
+            byte[] sid = Utils.ConvertStringToSid("S-1-5-32-544");
+            Assert.Equal(new byte[] { 1, 2, 0, 0, 0, 0, 0, 5, 0x20, 0, 0, 0, 0x20, 2, 0, 0 }, sid);
+            Assert.Equal("S-1-5-32-544", Utils.ConvertSidToString(sid));
+            Assert.Throws<ArgumentNullException>(() => Utils.ConvertStringToSid(null));
+            Assert.Throws<ArgumentNullException>(() => Utils.ConvertSidToString(null));
+            Assert.Throws<Win32Exception>(() => Utils.ConvertStringToSid("not-a-sid"));
+        }
+
+        [Fact]
+        public void SecurityDescriptorConvertsToBinaryAndBack()
+        {
+            const string sddl = "O:BAG:SYD:P(A;OICI;FA;;;SY)(D;;0x1200a9;;;S-1-5-21-1-2-3-1001)S:(AU;SA;GR;;;WD)";
+            byte[] sd = Utils.ConvertStringToSecurityDescriptor(sddl);
+            Assert.Equal(sddl, Utils.ConvertSecurityDescriptorToString(sd));
+
+            int owner = BitConverter.ToInt32(sd, 4);
+            byte[] ownerSid = new byte[16];
+            Array.Copy(sd, owner, ownerSid, 0, 16);
+            Assert.Equal("S-1-5-32-544", Utils.ConvertSidToString(ownerSid));
+
+            Assert.Throws<ArgumentNullException>(() => Utils.ConvertStringToSecurityDescriptor(null));
+            Assert.Throws<ArgumentNullException>(() => Utils.ConvertSecurityDescriptorToString(null));
+            Assert.Throws<Win32Exception>(() => Utils.ConvertStringToSecurityDescriptor("D:(X;;GA;;;WD)"));
         }
     }
 }
