@@ -25,7 +25,7 @@ namespace Security.Tests
             second[0] = "b2";
             Assert.Equal(new object[] { "a2", "b2" }, all);
             first.Clear();
-            Assert.Empty(all);
+            Assert.Equal(new object[] { "b2" }, all);
         }
 
         [Fact]

@@ -8,10 +8,12 @@ namespace Beldenia.Common.ObjectModel
 {
     /// <summary>
     /// Flat list holding the items of every added source, in the order they arrived; position in a
-    /// source is not kept.
+    /// source is not kept, and after a reset the items stand source by source.
     /// </summary>
     public class ObservableAggregateCollection : ObservableCollection<object>
     {
+        private readonly List<ICollection> sources = new List<ICollection>();
+
         public void AddCollection(INotifyCollectionChanged collection)
         {
             collection.CollectionChanged += new NotifyCollectionChangedEventHandler(collection_CollectionChanged);
@@ -22,6 +24,7 @@ namespace Beldenia.Common.ObjectModel
             {
                 this.Add(item);
             }
+            this.sources.Add((ICollection)collection);
         }
 
         void collection_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -58,8 +61,15 @@ namespace Beldenia.Common.ObjectModel
                     break;
 
                 case NotifyCollectionChangedAction.Reset:
-                    // Clears items from every source, not only the sender.
+                    // A reset does not say which items went, so refill from every source.
                     this.Clear();
+                    foreach (ICollection source in this.sources)
+                    {
+                        foreach (var item in source)
+                        {
+                            this.Add(item);
+                        }
+                    }
 
                     if (e.NewItems != null)
                     {
