@@ -257,7 +257,7 @@ namespace Microsoft.MetadirectoryServices
         {
             // The bool maps to "1" when true and "0" when false. The single-argument overload
             // leaves the default empty instead.
-            string defValue = (bool)defaultValue ? ConfigParameterDefinition.checkedDefault : ConfigParameterDefinition.uncheckedDefault;
+            string defValue = defaultValue ? ConfigParameterDefinition.checkedDefault : ConfigParameterDefinition.uncheckedDefault;
             return new ConfigParameterDefinition(ConfigParameterType.CheckBox, name, string.Empty, string.Empty, defValue, false);
         }
 

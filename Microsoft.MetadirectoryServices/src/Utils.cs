@@ -548,7 +548,7 @@ namespace Microsoft.MetadirectoryServices
         {
             // Starts with a null value-change list; the parameter holds the attribute name despite
             // its name.
-            return new AttributeChangeDetached( attributeChange, attributeModificationType, (IList<ValueChange>)null );
+            return new AttributeChangeDetached( attributeChange, attributeModificationType, null );
         }
 
         /// <summary>
@@ -699,7 +699,7 @@ namespace Microsoft.MetadirectoryServices
                 {
                     // Bytes are promoted to int before subtracting, so the result ranges from -255
                     // to 255 with no wraparound.
-                    retval = (int)(rgb1[i] - rgb2[i]);
+                    retval = rgb1[i] - rgb2[i];
                     if (retval != 0)
                     {
                         break;
